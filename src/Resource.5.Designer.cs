@@ -1,0 +1,27 @@
+#pragma warning disable 1591
+
+namespace EltaLix {
+	public partial class Resource {
+		
+		public partial class Styleable {
+			
+			private Styleable () {
+			}
+		}
+		
+		public partial class Xml {
+			
+			public const int image_share_filepaths = 2131886080;
+			
+			public const int microsoft_maui_essentials_fileprovider_file_paths = 2131886081;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
+			}
+		}
+	}
+}
+#pragma warning restore 1591
