@@ -183,8 +183,9 @@ namespace EltaLix
                 //if the urls are blank (which shouldnt be possible because its part of rebuild url)
                 if (Config.Urls.Count == 0 || Config.Url == "")
                 {
-                    //go back to default index position 0
-                    Config.SelectedUrlIndex = 0;
+                    //go back to default index position 0 when no saved url was loaded
+                    if (Config.Url == "")
+                        Config.SelectedUrlIndex = 0;
 
                     // Stored stores are read as numbered pairs "URLName1"/"URL1",
                     // "URLName2"/"URL2" and so on. The loop stops at the first index missing

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using EltaLix.ViewModel;
 
 namespace EltaLix.View;

@@ -1,6 +1,5 @@
 using EltaLix.Configuration;
 using EltaLix.ViewModel;
-using CommunityToolkit.Maui.Core;
 
 namespace EltaLix.View;
 

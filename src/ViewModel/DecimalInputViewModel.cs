@@ -88,7 +88,7 @@ public class DecimalInputViewModel : BaseViewModel, IAmountInputViewModel, INoti
     public RelayCommand ConvertNegPosCommand { get; private set; }
     public RelayCommand OkCommand { get; set; }
     public RelayCommand CancelCommand { get; set; }
-    public DecimalInputViewModel(PopupSizeConstant popupSizeConstant, decimal? DefaultAmount)
+    public DecimalInputViewModel(PopupSizeConstant popupSizeConstant, decimal? DefaultAmount = null)
     {
         // A null default amount starts the dialog at 0.00.
         Amount = DefaultAmount ?? 0.00M;

@@ -77,7 +77,7 @@ namespace EltaLix.ViewModel
                 }
 
                 IsBusy = true;
-                List<Item> items = await itemService.GetItems(searchName: SearchText, isAZ: isAZ, isActive: isActive);
+                List<Item> items = await itemService.GetItems(searchedItem: SearchText, AZOrder: isAZ, ActiveItem: isActive);
 
                 // The collection is cleared and refilled item by item rather than replaced,
                 // because the Items property is read-only and bound.

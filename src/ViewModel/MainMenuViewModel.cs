@@ -76,7 +76,7 @@ namespace EltaLix.ViewModel
             {
                 // On an emulator there is no camera, so a fixed QR result is placed in
                 // Config.QRCodeScanned instead of opening the scanner.
-                Config.QRCodeScanned = new BarcodeResult { DisplayValue = "iAnZw9K/V0R1XHJY1wlM1l0LfLfZ+TQEMubKSms//mYuI2ATQ9qVCcosd9CMRrARdkV7xKVBIEujueKAJGdFXg==", BarcodeFormat = BarcodeFormats.QrCode };
+                Config.QRCodeScanned = new BarcodeResult { DisplayValue = "iAnZw9K/V0R1XHJY1wlM1l0LfLfZ+TQEMubKSms//mYuI2ATQ9qVCcosd9CMRrARdkV7xKVBIEujueKAJGdFXg==", BarcodeFormat = BarcodeFormats.QRCode };
             }
         }
 

@@ -3,7 +3,6 @@ using EltaLix.ViewModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Layouts;
-using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Controls.Shapes;
 using System.Text.Json.Serialization;
 

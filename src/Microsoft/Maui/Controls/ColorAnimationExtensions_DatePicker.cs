@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Core.Extensions;
 
 using Microsoft.Maui.Graphics;
