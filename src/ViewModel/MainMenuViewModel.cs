@@ -174,7 +174,7 @@ namespace EltaLix.ViewModel
             if (SelectedStore == null || SelectedStore.StoreName == "Select a Store" || Config.IsLoggedIn) { return; }
             if (await Shell.Current.DisplayAlert("Delete", "Delete " + SelectedStore.StoreName +"?", "Confirm", "Cancel"))
             {
-                Config.Urls.Remove(SelectedStore);
+                Config.Urls.RemoveAll(u => u.StoreIndex == SelectedStore.StoreIndex);
                 Config.Url = "";
                 Config.SelectedUrlIndex = 0;
                 // These preference keys are built from SelectedStore, so they must be removed
