@@ -36,7 +36,7 @@ namespace EltaLix.Service
 
             var response = await httpClient.PutAsync(Url, JsonContent.Create(permissionGroup));
 
-            return true;
+            return response.IsSuccessStatusCode;
         }
 
         // Gets the users permission group based on userId

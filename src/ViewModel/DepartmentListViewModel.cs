@@ -87,9 +87,9 @@ public partial class DepartmentListViewModel : BaseViewModel
         }
         finally
         {
-            // Repopulating in finally runs even after an error or an early return. This can add
-            // duplicates, because SearchDepartments is only cleared when a fetch succeeds. The
-            // initial fill ignores isActive, isAZ and the search text.
+            // Repopulating in finally runs even after an error or an early return, so the shown
+            // list is cleared first. The initial fill ignores isActive, isAZ and the search text.
+            SearchDepartments.Clear();
             foreach (var Department in FullDepartments)
             {
                 if (Department.IsActive)

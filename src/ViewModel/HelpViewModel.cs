@@ -70,7 +70,7 @@ public class HelpViewModel : BaseViewModel
     public async Task<string> PromptIssue()
     {
         string message = "";
-        if (Config.Store != null)
+        if (Config.CurrentUser != null)
         {
             message += "Store Name: " + Config.Store.Name + "\n";
             message += "Store Phone: " + Config.Store.Phone + "\n";

@@ -27,6 +27,16 @@ public partial class ReportViewModel : BaseViewModel
     [ObservableProperty]
     int dateSelectionOption;
 
+    /// <summary>
+    /// The end date picker keeps whole days and hands back midnight, so the range runs to the end
+    /// of the day it shows.
+    /// </summary>
+    partial void OnEndDateChanged(DateTime value)
+    {
+        if (value.TimeOfDay == TimeSpan.Zero)
+            EndDate = value.AddDays(1).AddSeconds(-1);
+    }
+
     public ObservableCollection<SalesByDateReportResult> ReportResult { get; } = new();
 
     public ReportViewModel(SalesByDateService reportService, IConnectivity connectivity)
@@ -286,24 +296,18 @@ public partial class ReportViewModel : BaseViewModel
     {
         StartDate = DateTime.ParseExact(DateTime.Now.ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(DateTime.Now.ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        // This adds nearly a full extra day to 23:59:59. For example, a start of 06/10 00:00:00
-        // gives an end of 06/11 23:59:59.9999999, not the same evening.
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
 
     public void Go1DayNext()
     {
         StartDate = DateTime.ParseExact(StartDate.AddDays(+1).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
-        // The end is shifted from its own value rather than from the new start. Because the
-        // previous end already ran into the next day, that carried day is kept.
+        // The end is shifted from its own value rather than from the new start.
         EndDate = DateTime.ParseExact(EndDate.AddDays(+1).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
     public void Go1DayBack()
     {
         StartDate = DateTime.ParseExact(StartDate.AddDays(-1).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(EndDate.AddDays(-1).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
 
     public void SetThisWeek()
@@ -316,22 +320,18 @@ public partial class ReportViewModel : BaseViewModel
             StartDate = StartDate.AddDays(-1);
         }
         StartDate = DateTime.ParseExact(StartDate.ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
-        // The end is based on the start, so the Monday-to-Sunday span is rebuilt each time. The
-        // TimeOfDay add on the next line then pushes it into the following Monday.
+        // The end is based on the start, so the Monday-to-Sunday span is rebuilt each time.
         EndDate = DateTime.ParseExact(StartDate.AddDays(6).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
     public void Go1WeekNext()
     {
         StartDate = DateTime.ParseExact(StartDate.AddDays(+7).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(EndDate.AddDays(+7).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
     public void Go1WeekBack()
     {
         StartDate = DateTime.ParseExact(StartDate.AddDays(-7).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(EndDate.AddDays(-7).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
 
     public void SetThisMonth()
@@ -341,17 +341,14 @@ public partial class ReportViewModel : BaseViewModel
         // 16 days gives the 1st.
         StartDate = DateTime.ParseExact(today.AddDays(-(today.Date.Day - 1)).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(StartDate.AddMonths(+1).AddDays(-1).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
     public void Go1MonthNext()
     {
 
         StartDate = DateTime.ParseExact(StartDate.AddMonths(+1).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         // The end is recomputed from the new start, so month lengths are handled. For example, a
-        // start of 02/01 gives an end of 02/28 or 02/29, which the next line pushes to the 1st of
-        // March.
+        // start of 02/01 gives an end of 02/28 or 02/29.
         EndDate = DateTime.ParseExact(StartDate.AddMonths(+1).AddDays(-1).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
     public void Go1MonthBack()
     {
@@ -359,6 +356,5 @@ public partial class ReportViewModel : BaseViewModel
         // AddMonths never has to clamp the day.
         StartDate = DateTime.ParseExact(StartDate.AddMonths(-1).ToString("MM/dd/yyyy 00:00:00"), "MM/dd/yyyy HH:mm:ss", null);
         EndDate = DateTime.ParseExact(StartDate.AddMonths(+1).AddDays(-1).ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
-        EndDate = EndDate.Add(DateTime.MaxValue.TimeOfDay);
     }
 }

@@ -62,9 +62,8 @@ public class ReportAndHelpJobTests
         Run(viewModel, () => viewModel.NextArrowCommand.Execute(null));
         Assert.Equal(first.AddMonths(1), viewModel.StartDate);
 
-        // The date pickers keep whole days: the chosen range runs from the start of one to the start of the other.
-        viewModel.StartDate = DateTime.Today.AddDays(-41);
-        viewModel.EndDate = DateTime.Today.AddDays(-39);
+        viewModel.StartDate = DateTime.Today.AddDays(-40);
+        viewModel.EndDate = DateTime.Today.AddDays(-40);
         Run(viewModel, () => TestApp.Toolbar(page, "Run"));
         Assert.Equal("$7.00", Row(viewModel, "Cash"));
         Assert.Equal("$7.00", Row(viewModel, "Tax Exempt"));
