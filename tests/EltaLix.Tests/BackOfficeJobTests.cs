@@ -167,7 +167,7 @@ public class BackOfficeJobTests
         var dana = app.Get("/Users")[3]!;
         Assert.Equal(4, (int)dana["UserId"]!);
         Assert.True(Hashing.ValidatePassword("dana123", (string)dana["Password"]!));
-        Assert.Null(viewModel.NewUser.UserName);
+        TestApp.WaitFor(() => viewModel.NewUser.UserName == null, "cleared form");
     }
 
     [Fact]

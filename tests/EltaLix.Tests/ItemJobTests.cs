@@ -190,7 +190,7 @@ public class ItemJobTests
         TestApp.Toolbar(page, "Add");
 
         Assert.Equal("New item Pretzels added", app.WaitForDialog("Success").Message);
-        Assert.Null(viewModel.NewItem.ItemNum);
+        TestApp.WaitFor(() => viewModel.NewItem.ItemNum == null, "cleared form");
         Assert.Equal("Snacks", (string?)app.Get("/Items/Active/AZ/SearchItem/7123456789")[0]!["Department"]);
     }
 }

@@ -161,9 +161,8 @@ public class StoreJobTests
 
         TestApp.Tap(app.Page, "Logout");
 
-        app.WaitForDialog("Notice!");
-        Assert.Equal("Logged Out", app.Host.Dialogs.Last().Message);
+        Assert.Equal("Logged Out", app.WaitForDialog("Notice!").Message);
+        TestApp.WaitFor(() => app.Flyout.SequenceEqual(new[] { "Login", "Main Menu", "Help" }), "sections hidden");
         Assert.Null(Config.CurrentUser);
-        Assert.Equal(new[] { "Login", "Main Menu", "Help" }, app.Flyout);
     }
 }
