@@ -167,28 +167,5 @@ class InlineDispatcher : IDispatcher
         return true;
     }
 
-    public IDispatcherTimer CreateTimer() => new InlineTimer();
-}
-
-class InlineTimer : IDispatcherTimer
-{
-    Timer? timer;
-
-    public TimeSpan Interval { get; set; }
-    public bool IsRepeating { get; set; } = true;
-    public bool IsRunning => timer != null;
-    public event EventHandler? Tick;
-
-    public void Start() => timer ??= new Timer(_ =>
-    {
-        if (!IsRepeating)
-            Stop();
-        Tick?.Invoke(this, EventArgs.Empty);
-    }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
-
-    public void Stop()
-    {
-        timer?.Dispose();
-        timer = null;
-    }
+    public IDispatcherTimer CreateTimer() => throw new NotSupportedException("The headless host has no timers.");
 }
