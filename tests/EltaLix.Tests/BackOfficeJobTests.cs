@@ -11,7 +11,7 @@ public class BackOfficeJobTests
 {
     static T Open<T>(TestApp app, string section) where T : Page
     {
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == section);
+        app.Open(section);
         return app.WaitForPage<T>();
     }
 

@@ -36,7 +36,7 @@ public class FaultTests
     {
         using var app = new TestApp();
         app.Login();
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Departments");
+        app.Open("Departments");
         var viewModel = (DepartmentListViewModel)app.WaitForPage<DepartmentListView>().BindingContext;
         TestApp.WaitFor(() => !viewModel.IsBusy && viewModel.SearchDepartments.Count == 2, "departments");
 
@@ -52,7 +52,7 @@ public class FaultTests
     {
         using var app = new TestApp();
         app.Login();
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Permission Groups");
+        app.Open("Permission Groups");
         var list = (PermissionGroupListViewModel)app.WaitForPage<PermissionGroupListView>().BindingContext;
         TestApp.WaitFor(() => list.FullPermissionGroups.Count == 2, "groups");
         list.GoToDetailsCommand.Execute(list.FullPermissionGroups[1]);
@@ -70,7 +70,7 @@ public class FaultTests
         using var app = new TestApp();
         app.Login("admin", "wrong");
         Assert.NotNull(Config.Store);
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Help");
+        app.Open("Help");
 
         TestApp.Tap(app.WaitForPage<HelpView>(), "Text");
 

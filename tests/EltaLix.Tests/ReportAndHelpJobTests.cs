@@ -23,7 +23,7 @@ public class ReportAndHelpJobTests
     internal static ReportViewModel OpenReports(TestApp app)
     {
         app.Login();
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Reports");
+        app.Open("Reports");
         var viewModel = (ReportViewModel)app.WaitForPage<ReportView>().BindingContext;
         TestApp.WaitFor(() => !viewModel.IsBusy && Row(viewModel, "= Net Sales") != null, "report");
         return viewModel;
@@ -72,7 +72,7 @@ public class ReportAndHelpJobTests
 
     static HelpView OpenHelp(TestApp app)
     {
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Help");
+        app.Open("Help");
         return app.WaitForPage<HelpView>();
     }
 

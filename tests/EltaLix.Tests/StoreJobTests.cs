@@ -54,7 +54,7 @@ public class StoreJobTests
     public void PicksAStoreAndLocksThePickerWhileLoggedIn()
     {
         using var app = new TestApp(TwoStores("http://127.0.0.1:8"));
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Main Menu");
+        app.Open("Main Menu");
         var menu = app.WaitForPage<MainMenuView>();
         var picker = menu.FindByName<Picker>("StorePicker");
 
@@ -70,7 +70,7 @@ public class StoreJobTests
     {
         using var app = new TestApp();
         app.Login();
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Main Menu");
+        app.Open("Main Menu");
         var menu = app.WaitForPage<MainMenuView>();
 
         Assert.False(menu.FindByName<Picker>("StorePicker").IsEnabled);
@@ -86,7 +86,7 @@ public class StoreJobTests
     public void RemovesTheSelectedStoreOnlyWhenConfirmed()
     {
         using var app = new TestApp(TwoStores("http://127.0.0.1:8"));
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Main Menu");
+        app.Open("Main Menu");
         var menu = app.WaitForPage<MainMenuView>();
 
         TestApp.Tap(menu, "Remove Store");
@@ -157,7 +157,7 @@ public class StoreJobTests
     {
         using var app = new TestApp();
         app.Login();
-        app.Shell.CurrentItem = app.Shell.Items.First(i => i.Title == "Logout");
+        app.Open("Logout");
 
         TestApp.Tap(app.Page, "Logout");
 

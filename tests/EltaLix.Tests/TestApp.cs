@@ -60,6 +60,9 @@ public sealed class TestApp : IDisposable
     public JsonNode Get(string route) =>
         JsonNode.Parse(new HttpClient().GetStringAsync(ServerUrl + route).GetAwaiter().GetResult(), new JsonNodeOptions { PropertyNameCaseInsensitive = true })!;
 
+    /// <summary>Chooses a section in the flyout.</summary>
+    public void Open(string section) => Shell.CurrentItem = Shell.Items.First(i => i.Title == section);
+
     public static void WaitFor(Func<bool> condition, string what = "condition")
     {
         for (var tries = 0; tries < 600; tries++)
@@ -105,7 +108,7 @@ public sealed class TestApp : IDisposable
     /// <summary>Main Menu, Scan QR Code, and the code in front of the stand-in camera.</summary>
     public void Scan(string value, BarcodeFormats format = BarcodeFormats.QRCode)
     {
-        Shell.CurrentItem = Shell.Items.First(i => i.Title == "Main Menu");
+        Open("Main Menu");
         Tap(WaitForPage<View.MainMenuView>(), "Scan QR Code");
         var scanner = WaitForPage<View.ScannerView>();
         scanner.FindByName<CameraView>("Camera").Detect(new BarcodeResult { DisplayValue = value, BarcodeFormat = format });
@@ -123,7 +126,7 @@ public sealed class TestApp : IDisposable
     {
         if (Config.Url == "")
             AddStore();
-        Shell.CurrentItem = Shell.Items.First(i => i.Title == "Login");
+        Open("Login");
         var viewModel = (LoginViewModel)Shell.BindingContext;
         viewModel.Username = user;
         viewModel.Password = password;
