@@ -109,8 +109,7 @@ namespace EltaLix.ViewModel
                 // With no saved stores, the list holds only the "Select a Store" placeholder,
                 // whose StoreIndex is 0.
                 SelectedStore = new StoreUrl { StoreName = "Select a Store" };
-                StoreList.Clear();
-                StoreList.Add(SelectedStore);
+                StoreList = new List<StoreUrl> { SelectedStore };
             }
         }
 
@@ -177,6 +176,7 @@ namespace EltaLix.ViewModel
                 Config.Urls.RemoveAll(u => u.StoreIndex == SelectedStore.StoreIndex);
                 Config.Url = "";
                 Config.SelectedUrlIndex = 0;
+                Preferences.Remove("URLIndex");
                 // These preference keys are built from SelectedStore, so they must be removed
                 // before SelectedStore is set to null below.
                 Preferences.Remove("URLName" + SelectedStore.StoreIndex.ToString());

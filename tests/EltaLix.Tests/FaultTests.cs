@@ -7,7 +7,7 @@ using static EltaLix.Tests.ReportAndHelpJobTests;
 
 namespace EltaLix.Tests;
 
-/// <summary>Four slips that gave wrong results on a normal path.</summary>
+/// <summary>Slips that gave wrong results on a normal path.</summary>
 public class FaultTests
 {
     [Fact]
@@ -75,5 +75,25 @@ public class FaultTests
         TestApp.Tap(app.WaitForPage<HelpView>(), "Text");
 
         Assert.Equal("Name of business?", app.WaitForDialog("Report Issue").Message);
+    }
+
+    [Fact]
+    public void ARemovedStoreLeavesNeitherThePickerNorTheSavedSelection()
+    {
+        using var app = new TestApp();
+        app.AddStore();
+        var menu = app.WaitForPage<MainMenuView>();
+        var picker = menu.FindByName<Picker>("StorePicker");
+        picker.SelectedItem = Config.Urls[0];
+        app.Host.Answer = d => d.Title == "Delete" ? "Confirm" : null;
+
+        TestApp.Tap(menu, "Remove Store");
+        TestApp.WaitFor(() => Config.Urls.Count == 0, "removed");
+
+        Assert.Equal(new[] { "Select a Store" }, picker.Items);
+        Assert.Equal(0, app.Host.Preferences.Get("URLIndex", 0));
+        app.Host.Dialogs.Clear();
+        app.AddStore();
+        Assert.Equal(app.ServerUrl, Config.Url);
     }
 }
