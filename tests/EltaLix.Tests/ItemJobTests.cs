@@ -58,10 +58,13 @@ public class ItemJobTests
         using var app = new TestApp();
         app.Login();
         var page = app.WaitForPage<ItemListView>();
-        Loaded(page, "Bottled Water", "Candy Bar", "Cola 12oz", "Potato Chips");
+        var viewModel = Loaded(page, "Bottled Water", "Candy Bar", "Cola 12oz", "Potato Chips");
 
         TestApp.Tap(page, "Scan");
-        app.WaitForPage<ScannerView>().FindByName<CameraView>("Camera").Detect(new BarcodeResult { DisplayValue = "049000123458", BarcodeFormat = BarcodeFormats.Upca });
+        var scanner = app.WaitForPage<ScannerView>();
+        // The scan command stays busy until its navigation has finished, and a busy list skips the search.
+        TestApp.WaitFor(() => !viewModel.IsBusy, "scanner opened");
+        scanner.FindByName<CameraView>("Camera").Detect(new BarcodeResult { DisplayValue = "049000123458", BarcodeFormat = BarcodeFormats.Upca });
 
         Assert.Equal("4900012345", Loaded(app.WaitForPage<ItemListView>(), "Cola 12oz").SearchText);
     }
