@@ -169,7 +169,9 @@ public class ItemJobTests
     {
         using var app = new TestApp();
         app.Login();
-        TestApp.Toolbar(app.WaitForPage<ItemListView>(), "Add");
+        var list = app.WaitForPage<ItemListView>();
+        Loaded(list, "Bottled Water", "Candy Bar", "Cola 12oz", "Potato Chips");
+        TestApp.Toolbar(list, "Add");
         var page = app.WaitForPage<AddItemView>();
         var viewModel = (AddItemViewModel)page.BindingContext;
         TestApp.WaitFor(() => viewModel.Deps.Count == 3, "departments");
