@@ -34,6 +34,8 @@ namespace EltaLix.Service
                     Store data = await response.Content.ReadFromJsonAsync<Store>();
                     store = data;
                 }
+                else
+                    store = null;
             }
             catch
             {

@@ -17,16 +17,18 @@ public partial class UserDetailedView : ContentPage
         var viewModel = (UserDetailedViewModel) BindingContext;
 
         // Perms is empty only on first arrival, so groups load once and later navigations keep the
-        // list and the current selection.
+        // list.
         if (viewModel.Perms.Count == 0)
         {
             viewModel.GetPermissionGroupsCommand.Execute(null);
-            // Seeds the picker's selection from the user's stored group; it is reset to an empty
-            // PermissionGroup on leaving, so the next visit starts clean.
-            viewModel.SelectedPermissionGroup.Desc = viewModel.User.PermissionGroup;
-            viewModel.SelectedPermissionGroup.PermissionGroupId =
-                viewModel.User.PermissionGroupId;
         }
+        // Seeds the picker's selection from the user's stored group on every arrival; leaving
+        // resets it to an empty PermissionGroup, or the picker to null, so each visit starts from
+        // the user's own group.
+        viewModel.SelectedPermissionGroup ??= new PermissionGroup();
+        viewModel.SelectedPermissionGroup.Desc = viewModel.User.PermissionGroup;
+        viewModel.SelectedPermissionGroup.PermissionGroupId =
+            viewModel.User.PermissionGroupId;
         base.OnNavigatedTo(args);
     }
 

@@ -9,6 +9,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using System.Threading.Tasks;
 using Microsoft.Maui.Networking;
 using System.Linq;
+using System.Text.Json;
 
 namespace EltaLix.ViewModel
 {
@@ -95,9 +96,9 @@ namespace EltaLix.ViewModel
                 }
 
                 NewUser.StoreNum = Config.Store.StoreNum;
-                var hashedUser = NewUser;
-                // The plain-text password is replaced by its hash on the same object that is sent
-                // to the service.
+                // The plain-text password is replaced by its hash on a copy, which is sent to the
+                // service, so the form keeps the typed password for a retry.
+                var hashedUser = JsonSerializer.Deserialize<User>(JsonSerializer.Serialize(NewUser));
                 hashedUser.Password = Hashing.HashPassword(NewUser.Password) ;
                 result = await userService.AddUser(hashedUser);
             }

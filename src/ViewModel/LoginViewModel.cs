@@ -101,6 +101,9 @@ namespace EltaLix.ViewModel
             }
             catch (Exception ex)
             {
+                // A failure after validation, such as loading permissions, leaves no one signed in.
+                Config.IsLoggedIn = false;
+                Config.CurrentUser = null;
                 await Shell.Current.DisplayAlert("Error!", "Unable to connect to store: " + ex.Message, "Ok");
             }
             finally

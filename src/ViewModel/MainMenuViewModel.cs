@@ -121,7 +121,7 @@ namespace EltaLix.ViewModel
             }
             if (StoreList.Count != 0)
             {
-                StoreList.Clear();
+                StoreList = new List<StoreUrl> { };
             }
 
             // Saved stores use preference keys numbered from 1. The walk stops at the first index
@@ -142,6 +142,7 @@ namespace EltaLix.ViewModel
                     isDone = true;
             }
 
+            Config.Url = "";
             Config.SelectedUrlIndex = 0;
         }
 

@@ -46,7 +46,8 @@ namespace EltaLix.ViewModel
             if (IsBusy)
                 return;
 
-            if(SelectedPermissionGroup != null)
+            // An empty group, as the selection is before any pick, keeps the user's group.
+            if(SelectedPermissionGroup != null && SelectedPermissionGroup.Desc != null)
             {
                 User.PermissionGroupId = SelectedPermissionGroup.PermissionGroupId;
                 User.PermissionGroup = SelectedPermissionGroup.Desc;

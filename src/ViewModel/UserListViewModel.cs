@@ -91,13 +91,12 @@ namespace EltaLix.ViewModel
             }
             finally
             {
-                // Always rebuilds the shown list from FullUsers as active users in fetch order,
-                // ignoring the current isActive and isAZ toggles. On failure it shows the previous
-                // data.
+                // Always rebuilds the shown list from FullUsers by the current isActive and isAZ
+                // toggles. On failure it shows the previous data.
                 SearchUsers.Clear();
-                foreach (var user in FullUsers)
+                foreach (var user in isAZ ? FullUsers.OrderBy(x => x.FirstName) : FullUsers.OrderByDescending(x => x.FirstName))
                 {
-                    if (user.IsActive)
+                    if (user.IsActive == isActive)
                     {
                         SearchUsers.Add(user);
                     }
@@ -186,9 +185,8 @@ namespace EltaLix.ViewModel
                 foreach (var user in list)
                 {
                     // The match is case-insensitive through ToLower, and an empty SearchText
-                    // matches every user. A null FirstName throws here, and the catch below ends
-                    // the filtering.
-                    if (user.IsActive == isActive && user.FirstName.ToLower().Contains(SearchText.ToLower()))
+                    // matches every user. A null FirstName counts as empty.
+                    if (user.IsActive == isActive && (user.FirstName ?? "").ToLower().Contains(SearchText.ToLower()))
                     {
                         SearchUsers.Add(user);
                     }

@@ -124,11 +124,20 @@ public class BackOfficeJobTests
         app.Login();
         Open<UserListView>(app, "Users");
         var list = Users(app, "Alice", "Carl");
+        list.GoToDetailsCommand.Execute(list.SearchUsers[0]);
+        var viewModel = (UserDetailedViewModel)app.WaitForPage<UserDetailedView>().BindingContext;
+        TestApp.WaitFor(() => viewModel.Perms.Count == 2, "groups");
+        app.Shell.GoToAsync("..").GetAwaiter().GetResult();
+        list = Users(app, "Alice", "Carl");
         list.GoToDetailsCommand.Execute(list.SearchUsers[1]);
         var page = app.WaitForPage<UserDetailedView>();
-        var viewModel = (UserDetailedViewModel)page.BindingContext;
-        TestApp.WaitFor(() => viewModel.Perms.Count == 2, "groups");
 
+        // A save with no group picked keeps the user's group.
+        viewModel.User.LastName = "Clark";
+        TestApp.Toolbar(page, "Save");
+        app.WaitForDialog("Success");
+        Assert.Equal("Clerk", (string?)app.Get("/Users")[1]!["PermissionGroup"]);
+        app.Host.Dialogs.Clear();
         viewModel.NewPass = "secret1";
         viewModel.SelectedPermissionGroup = viewModel.Perms.First(g => g.Desc == "Manager");
         TestApp.Toolbar(page, "Save");
@@ -168,6 +177,29 @@ public class BackOfficeJobTests
         Assert.Equal(4, (int)dana["UserId"]!);
         Assert.True(Hashing.ValidatePassword("dana123", (string)dana["Password"]!));
         TestApp.WaitFor(() => viewModel.NewUser.UserName == null, "cleared form");
+    }
+
+    [Fact]
+    public void ARefusedAddKeepsTheTypedPassword()
+    {
+        // A user the server holds with no id makes it refuse every add.
+        using var app = new TestApp(data: d => d["Users"]!.AsArray().Add(new JsonObject { ["UserName"] = "noid" }));
+        app.Login();
+        Open<UserListView>(app, "Users");
+        Users(app, "Alice", "Carl");
+        TestApp.Toolbar(app.Page, "Add");
+        var page = app.WaitForPage<AddUserView>();
+        var viewModel = (AddUserViewModel)page.BindingContext;
+        TestApp.WaitFor(() => viewModel.PermissionGroups.Count == 2, "groups");
+        viewModel.SelectedPermission = viewModel.PermissionGroups[1];
+        viewModel.NewUser.FirstName = "Dana";
+        viewModel.NewUser.UserName = "dana";
+        viewModel.NewUser.Password = "dana123";
+
+        TestApp.Toolbar(page, "Add");
+        TestApp.WaitFor(() => !viewModel.IsBusy, "refused add");
+
+        Assert.Equal("dana123", viewModel.NewUser.Password);
     }
 
     [Fact]

@@ -126,7 +126,7 @@ public class StoreJobTests
     [Fact]
     public void RefusesWrongPasswordsInactiveUsersAndOffline()
     {
-        using var app = new TestApp();
+        using var app = new TestApp(data: d => d["PermissionGroups"]![1]!["Desc"] = 5);
 
         app.Login("admin", "wrong");
         Assert.Equal("Invalid Credentials", app.WaitForDialog("Notice!").Message);
@@ -139,6 +139,11 @@ public class StoreJobTests
         app.WaitForDialog("Not Online");
         Assert.Null(Config.CurrentUser);
         Assert.Equal(new[] { "Login", "Main Menu", "Help" }, app.Flyout);
+        app.Host.Connectivity.NetworkAccess = Microsoft.Maui.Networking.NetworkAccess.Internet;
+        app.Login("clerk", "clerk123");
+        app.WaitForDialog("Error!");
+        Assert.False(Config.IsLoggedIn);
+        Assert.Null(Config.CurrentUser);
     }
 
     [Fact]
