@@ -1,5 +1,6 @@
 using EltaLix.Configuration;
 using EltaLix.Model;
+using System.Globalization;
 using System.Net.Http.Json;
 
 namespace EltaLix.Service
@@ -40,7 +41,7 @@ namespace EltaLix.Service
 
             if (searchedItem != "")
             {
-                Url += "/SearchItem/" + searchedItem;
+                Url += "/SearchItem/" + Uri.EscapeDataString(searchedItem);
             }
 
             var response = await httpClient.GetAsync(Url);
@@ -99,7 +100,7 @@ namespace EltaLix.Service
         // Adds more quantity to an existing item
         public async Task<bool> ReceiveMore(string ItemNum, int StoreNum, int LaneNum, int Userid, decimal QtyReceived, decimal StartingQty)
         {
-            string Url = Config.Url + $"/Items/ReceiveMore/{ItemNum}/{StoreNum}/{LaneNum}/{Userid}/{QtyReceived}/{StartingQty}";
+            string Url = Config.Url + $"/Items/ReceiveMore/{ItemNum}/{StoreNum}/{LaneNum}/{Userid}/{QtyReceived.ToString(CultureInfo.InvariantCulture)}/{StartingQty.ToString(CultureInfo.InvariantCulture)}";
 
             var response = await httpClient.PostAsync(Url, null);
 

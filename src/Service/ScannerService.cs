@@ -120,8 +120,8 @@ namespace EltaLix.Service
                     {
                         string value = "";
 
-                        // Turns EAN-8 barcode into the EAN-13 standard by adding 4 leading zeros
-                        value += "0000" + BarCode;
+                        // Turns EAN-8 barcode into the EAN-13 standard by adding 5 leading zeros
+                        value += "00000" + BarCode;
 
                         // Checks Store settings to see if leading number needs to be removed
                         if (!Config.Store.EAN13Lead)

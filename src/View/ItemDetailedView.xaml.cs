@@ -14,13 +14,16 @@ public partial class ItemDetailedView : ContentPage
     {
         ItemDetailedViewModel vm = (ItemDetailedViewModel)BindingContext;
         // Departments are fetched only while Deps is empty, so returning to this page keeps the
-        // loaded list and the current picker choice instead of reloading.
+        // loaded list instead of reloading.
         if(vm.Deps.Count == 0)
         { 
             vm.GetDepartmentsCommand.Execute(null);
-            vm.SelectedDepartment.Desc = vm.Item.Department;
-            vm.SelectedDepartment.DepartmentId = vm.Item.DepartmentId;
         }
+        // The selection is seeded from the item's department on every arrival, as leaving resets
+        // it to an empty Department, or the picker to null.
+        vm.SelectedDepartment ??= new Model.Department();
+        vm.SelectedDepartment.Desc = vm.Item.Department;
+        vm.SelectedDepartment.DepartmentId = vm.Item.DepartmentId;
 
         base.OnNavigatedTo(args);
     }

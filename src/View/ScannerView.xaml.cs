@@ -6,6 +6,8 @@ namespace EltaLix.View;
 
 public partial class ScannerView : ContentPage
 {
+    bool closing;
+
 	public ScannerView(ScannerViewModel viewModel)
 	{
 		InitializeComponent();
@@ -40,6 +42,9 @@ public partial class ScannerView : ContentPage
     /// </summary>
     void Scanning(object sender, OnDetectedEventArg e)
     {
+        // The camera may report again before the page has closed; only the first report is taken.
+        if (closing)
+            return;
         var results = e.BarcodeResults;
 
         var str = string.Empty;
@@ -62,6 +67,7 @@ public partial class ScannerView : ContentPage
             if(viewModel.PreviousPage.ToString() == "AddItemView" && str != string.Empty)
 	            Config.AddItemBarcodeScanned = e.BarcodeResults.First();
             // The page pops even when nothing was stored or the caller is not listed.
+            closing = true;
             Shell.Current.Navigation.PopAsync();
         }
         
@@ -70,6 +76,7 @@ public partial class ScannerView : ContentPage
 			if(viewModel.PreviousPage.ToString() == "MainMenuView" && str != string.Empty)
                 Config.QRCodeScanned = e.BarcodeResults.First();
 
+            closing = true;
             Shell.Current.Navigation.PopAsync();
         }
     }

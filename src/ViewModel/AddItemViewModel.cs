@@ -66,8 +66,7 @@ namespace EltaLix.ViewModel
                 this.IsBusy = true;
 
 
-                // RequiredFields only compares ItemNum with the empty string, so a null ItemNum
-                // passes this check.
+                // RequiredFields refuses a null or empty ItemNum.
                 if (RequiredFields() == false)
                 {
                     await Shell.Current.DisplayAlert("Failed", $"Unable to add item, missing Department and ItemNum/Barcode", "Ok");
@@ -114,7 +113,7 @@ namespace EltaLix.ViewModel
 
         public bool RequiredFields()
         {
-            if (NewItem.ItemNum != "" && NewItem.DepartmentId != null)
+            if (!string.IsNullOrEmpty(NewItem.ItemNum) && NewItem.DepartmentId != null)
                 return true;
             else
                 return false;

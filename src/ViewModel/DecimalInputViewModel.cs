@@ -24,23 +24,22 @@ public class DecimalInputViewModel : BaseViewModel, IAmountInputViewModel, INoti
     public bool IsValidationWarning { get; set; }
     /// <summary>
     /// The getter validates AmountStr and, when valid, writes Amount as a side effect. Limits are
-    /// checked before parse success, so unparsable text compares as zero. For example, with
-    /// MinAmount 5 an unparsable entry reports the minimum message rather than "Invalid amount."
+    /// checked only for text that parses, so unparsable text reports "Invalid amount."
     /// </summary>
     public string ErrorString
     {
         get
         {
             var isDecimal = decimal.TryParse(AmountStr, out var parsedAmt);
-            if (MaxAmount is not null && parsedAmt > MaxAmount)
+            if (isDecimal && MaxAmount is not null && parsedAmt > MaxAmount)
             {
                 return "Amount exceeds maximum of " + MaxAmount.Value.ToString("0.00");
             }
-            if (MinAmount is not null && parsedAmt < MinAmount)
+            if (isDecimal && MinAmount is not null && parsedAmt < MinAmount)
             {
                 return "Amount is less than minimum of " + MinAmount.Value.ToString("0.00");
             }
-            if (ExactAmount is not null && parsedAmt != ExactAmount)
+            if (isDecimal && ExactAmount is not null && parsedAmt != ExactAmount)
             {
                 return "Expected amount is " + ExactAmount.Value.ToString("0.00");
             }

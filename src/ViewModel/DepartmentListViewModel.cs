@@ -88,11 +88,11 @@ public partial class DepartmentListViewModel : BaseViewModel
         finally
         {
             // Repopulating in finally runs even after an error or an early return, so the shown
-            // list is cleared first. The initial fill ignores isActive, isAZ and the search text.
+            // list is cleared first. The fill follows isActive and isAZ; the search text was cleared.
             SearchDepartments.Clear();
-            foreach (var Department in FullDepartments)
+            foreach (var Department in isAZ ? FullDepartments.OrderBy(x => x.Desc) : FullDepartments.OrderByDescending(x => x.Desc))
             {
-                if (Department.IsActive)
+                if (Department.IsActive == isActive)
                     SearchDepartments.Add(Department);
             }
             IsBusy = false;

@@ -56,8 +56,8 @@ namespace EltaLix.ViewModel
             if (IsBusy)
                 return;
 
-            // With no department picked, the item keeps its current department.
-            if (SelectedDepartment != null)
+            // With no department picked, or the empty one, the item keeps its current department.
+            if (SelectedDepartment != null && !string.IsNullOrEmpty(SelectedDepartment.DepartmentId))
             {
                 this.Item.Department = SelectedDepartment.Desc;
                 this.Item.DepartmentId = SelectedDepartment.DepartmentId;
@@ -211,8 +211,9 @@ namespace EltaLix.ViewModel
             {
                 if (Config.Store.MobilePrinters.Count > 0)
                 {
-                    // One connection per label; it is closed after the single write.
-                    TcpClient sender = new();
+                    // One connection per label; it is closed after the single write, or on a cancel
+                    // or an error.
+                    using TcpClient sender = new();
 
                     if (Config.Store.MobilePrinters.Count == 1)
                     {
@@ -243,8 +244,9 @@ namespace EltaLix.ViewModel
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                await Shell.Current.DisplayAlert("Error!", "Unable to print label: " + ex.Message, "Ok");
             }
         }
     }

@@ -61,8 +61,8 @@ public partial class ReportViewModel : BaseViewModel
 
 
     /// <summary>
-    /// With manual set to 1 this fetches and rebuilds the rows itself, and any exception is
-    /// swallowed with no alert. With the default 0 it only fetches and lets exceptions reach the
+    /// With manual set to 1 this fetches and rebuilds the rows itself, and any exception shows an
+    /// alert. With the default 0 it only fetches and lets exceptions reach the
     /// caller, whose catch shows the alert and whose code builds the rows.
     /// </summary>
     private async Task Run(int manual = 0)
@@ -79,8 +79,9 @@ public partial class ReportViewModel : BaseViewModel
                 getResult();
                 return;
             }
-            catch
+            catch (Exception ex)
             {
+                await Shell.Current.DisplayAlert("Error!", "Unable to get sales by date report: " + ex.Message, "Ok");
                 return;
             }
             finally

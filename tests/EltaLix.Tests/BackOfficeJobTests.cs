@@ -52,6 +52,9 @@ public class BackOfficeJobTests
         Departments(app, "Snacks", "Beverages");
         Search(page, "BEV");
         Departments(app, "Beverages");
+        // A refresh clears the search and keeps the order chosen.
+        TestApp.Tap(page, "Refresh");
+        Departments(app, "Snacks", "Beverages");
     }
 
     [Fact]
@@ -95,7 +98,7 @@ public class BackOfficeJobTests
         TestApp.Toolbar(page, "Add");
 
         Assert.Equal("New department Frozen added", app.WaitForDialog("Success").Message);
-        Departments(app, "Beverages", "Snacks", "Frozen");
+        Departments(app, "Beverages", "Frozen", "Snacks");
         Assert.Equal("4", (string?)app.Get("/Departments")[3]!["DepartmentId"]);
     }
 

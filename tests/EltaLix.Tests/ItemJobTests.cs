@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using BarcodeScanner.Mobile;
 using EltaLix.View;
@@ -84,8 +87,15 @@ public class ItemJobTests
     {
         using var app = new TestApp();
         app.Login();
+        OpenCola(app);
+        app.Shell.GoToAsync("..").GetAwaiter().GetResult();
         var viewModel = OpenCola(app);
 
+        // A save with no department picked keeps the item's department.
+        TestApp.Toolbar(app.Page, "Save");
+        app.WaitForDialog("Success");
+        Assert.Equal("1", (string?)app.Get("/Items/Active/AZ/SearchItem/4900012345")[0]!["DepartmentId"]);
+        app.Host.Dialogs.Clear();
         viewModel.Item!.DefaultPrice = 2.29M;
         viewModel.SelectedDepartment = viewModel.Deps.First(d => d.Desc == "Snacks");
         TestApp.Toolbar(app.Page, "Save");
@@ -129,6 +139,16 @@ public class ItemJobTests
         Assert.Empty(app.Shell.Navigation.ModalStack);
         Assert.Equal(26.5M, viewModel.Item!.Quantity);
         Assert.Equal(26.5M, (decimal)app.Get("/Items/Active/AZ/SearchItem/4900012345")[0]!["Quantity"]!);
+
+        // A phone set to German writes 1,5, and the server is sent 1.5.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        TestApp.Tap(app.Page, "Recieve More");
+        TestApp.WaitFor(() => app.Shell.Navigation.ModalStack.Count == 1, "popup");
+        popup = (DecimalInputPopup)((ContentPage)app.Shell.Navigation.ModalStack[0]).Content;
+        TestApp.Find<Entry>(popup, _ => true).Text = "1,5";
+        TestApp.Tap(popup, "Confirm");
+        TestApp.WaitFor(() => app.Host.Dialogs.ToArray().Count(d => d.Title == "Success") == 2, "second receive");
+        Assert.Equal(28M, (decimal)app.Get("/Items/Active/AZ/SearchItem/4900012345")[0]!["Quantity"]!);
     }
 
     static JsonObject Printer(int id, int port) => new() { ["MobilePrinterId"] = id, ["PrinterName"] = "Printer " + id, ["IPAddress"] = "127.0.0.1", ["PortNumber"] = port.ToString() };
@@ -138,7 +158,10 @@ public class ItemJobTests
     {
         var first = new LabelPrinter.LabelPrinter(0);
         var second = new LabelPrinter.LabelPrinter(0);
-        using var app = new TestApp(data: d => d["Store"]!["MobilePrinters"] = new JsonArray(Printer(1, first.Port), Printer(2, second.Port)));
+        var off = new TcpListener(IPAddress.Loopback, 0);
+        off.Start();
+        off.Stop();
+        using var app = new TestApp(data: d => d["Store"]!["MobilePrinters"] = new JsonArray(Printer(1, first.Port), Printer(2, second.Port), Printer(3, ((IPEndPoint)off.LocalEndpoint).Port)));
         app.Login();
         OpenCola(app);
         app.Host.Answer = d => d.Title == "Select Mobile Printer:" ? "2: Printer 2" : null;
@@ -150,6 +173,11 @@ public class ItemJobTests
         Assert.Contains("Price: $1.99", second.Received[0]);
         Assert.Contains("^FD4900012345^FS", second.Received[0]);
         Assert.Empty(first.Received);
+
+        // A printer that is switched off says so.
+        app.Host.Answer = d => d.Title == "Select Mobile Printer:" ? "3: Printer 3" : null;
+        TestApp.Tap(app.Page, "Print Label");
+        Assert.Contains("Unable to print label", app.WaitForDialog("Error!").Message);
     }
 
     [Fact]
@@ -180,6 +208,9 @@ public class ItemJobTests
         TestApp.Toolbar(page, "Add");
         Assert.Empty(app.Host.Dialogs);
         viewModel.SelectedDepartment = viewModel.Deps.First(d => d.Desc == "Snacks");
+        TestApp.Toolbar(page, "Add");
+        Assert.Contains("missing Department and ItemNum", app.WaitForDialog("Failed").Message);
+        app.Host.Dialogs.Clear();
         viewModel.NewItem!.ItemNum = "";
         TestApp.Toolbar(page, "Add");
         Assert.Contains("missing Department and ItemNum", app.WaitForDialog("Failed").Message);
@@ -189,7 +220,11 @@ public class ItemJobTests
         Assert.Contains("Item already exists", app.WaitForDialog("Failed").Message);
 
         TestApp.Tap(page, "Scan Barcode");
-        app.WaitForPage<ScannerView>().FindByName<CameraView>("Camera").Detect(new BarcodeResult { DisplayValue = "071234567895", BarcodeFormat = BarcodeFormats.Upca });
+        // The camera may see the code twice before the scanner has closed.
+        var camera = app.WaitForPage<ScannerView>().FindByName<CameraView>("Camera");
+        camera.Detect(new BarcodeResult { DisplayValue = "071234567895", BarcodeFormat = BarcodeFormats.Upca });
+        camera.Detect(new BarcodeResult { DisplayValue = "071234567895", BarcodeFormat = BarcodeFormats.Upca });
+        Assert.IsType<AddItemView>(app.Shell.Navigation.NavigationStack.Last());
         Assert.Equal("7123456789", app.WaitForPage<AddItemView>().FindByName<Entry>("ItemEntry").Text);
         viewModel.NewItem.Desc = "Pretzels";
         TestApp.Toolbar(page, "Add");

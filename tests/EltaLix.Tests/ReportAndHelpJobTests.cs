@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using EltaLix.Configuration;
 using EltaLix.View;
 using EltaLix.ViewModel;
 using Microsoft.Maui.Controls.Maps;
@@ -68,6 +69,11 @@ public class ReportAndHelpJobTests
         Assert.Equal("$7.00", Row(viewModel, "Cash"));
         Assert.Equal("$7.00", Row(viewModel, "Tax Exempt"));
         Assert.Equal("$0.00", Row(viewModel, "Total Electronic PMTS"));
+
+        // With the store's server gone, Run says so.
+        Config.Url = "http://127.0.0.1:9";
+        TestApp.Toolbar(page, "Run");
+        Assert.Contains("Unable to get sales by date report", app.WaitForDialog("Error!").Message);
     }
 
     static HelpView OpenHelp(TestApp app)

@@ -23,9 +23,9 @@ public class RuleTests
     [InlineData(BarcodeFormats.Upce, "01234535", "UPCEExpand,UPCALead,UPCACheck", "012300000455")]
     [InlineData(BarcodeFormats.Upce, "01234545", "UPCEExpand,UPCALead,UPCACheck", "012340000055")]
     [InlineData(BarcodeFormats.Upce, "01234575", "UPCEExpand", "1234500007")]
-    // EAN-8 kept, or expanded to EAN-13 with four leading zeros.
+    // EAN-8 kept, or expanded to the thirteen digits of EAN-13 with five leading zeros.
     [InlineData(BarcodeFormats.Ean8, "96385074", "EAN8Lead", "9638507")]
-    [InlineData(BarcodeFormats.Ean8, "96385074", "EAN8Expand,EAN13Check", "00096385074")]
+    [InlineData(BarcodeFormats.Ean8, "96385074", "EAN8Expand,EAN13Lead,EAN13Check", "0000096385074")]
     public void BarcodeDecoderNormalisesByStoreSettings(BarcodeFormats format, string value, string settings, string expected)
     {
         var store = new Store();
@@ -45,7 +45,7 @@ public class RuleTests
 
     [Theory]
     [InlineData("11", 10, null, null, false, "Amount exceeds maximum of 10.00")]
-    [InlineData("abc", null, 5, null, false, "Amount is less than minimum of 5.00")]
+    [InlineData("3", null, 5, null, false, "Amount is less than minimum of 5.00")]
     [InlineData("2", null, null, 3, false, "Expected amount is 3.00")]
     [InlineData("2.5", null, null, null, true, "Amount must be a whole number.")]
     [InlineData("abc", null, null, null, false, "Invalid amount.")]
