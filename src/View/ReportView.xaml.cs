@@ -40,10 +40,9 @@ public partial class ReportView : ContentPage
     private void DateRangeEvent(object sender, EventArgs e)
     {
         ReportViewModel _reportVM = (ReportViewModel)BindingContext;
-        if (_reportVM.DateSelectionOption == 0)
+        if (_reportVM.DateSelectionOption == DateSelection.Daily)
         {
-            // This blue is meant to match the XAML's highlighted Daily button; any option other
-            // than 0, 1 or 2 leaves all three buttons unchanged.
+            // This blue is meant to match the XAML's highlighted Daily button.
             DailySalesButton.BackgroundColor = new Color(0, 122, 204);
             DailySalesButton.TextColor = Colors.White;
 
@@ -53,7 +52,7 @@ public partial class ReportView : ContentPage
             MonthlySalesButton.BackgroundColor = Colors.White;
             MonthlySalesButton.TextColor = Colors.Black;
         }
-        else if (_reportVM.DateSelectionOption == 1)
+        else if (_reportVM.DateSelectionOption == DateSelection.Weekly)
         {
             DailySalesButton.BackgroundColor = Colors.White;
             DailySalesButton.TextColor = Colors.Black;
@@ -64,7 +63,7 @@ public partial class ReportView : ContentPage
             MonthlySalesButton.BackgroundColor = Colors.White;
             MonthlySalesButton.TextColor = Colors.Black;
         }
-        else if (_reportVM.DateSelectionOption == 2)
+        else if (_reportVM.DateSelectionOption == DateSelection.Monthly)
         {
             DailySalesButton.BackgroundColor = Colors.White;
             DailySalesButton.TextColor = Colors.Black;

@@ -56,9 +56,9 @@ public partial class ScannerView : ContentPage
 
         ScannerViewModel viewModel = (ScannerViewModel)BindingContext;
 
-        // Mode 1 takes barcodes for the item list or add-item form; mode 2 takes QR codes for the
-        // main menu. Any other value leaves the page open.
-        if(viewModel.DetectBarcodes == 1)
+        // Barcode mode takes barcodes for the item list or add-item form; QR mode takes QR codes
+        // for the main menu. Any other mode leaves the page open.
+        if(viewModel.ScanningType == ScanningTypes.DetectBarCodes)
         {
             // A non-empty str means the result list has at least one entry, so First() cannot
             // throw here.
@@ -71,7 +71,7 @@ public partial class ScannerView : ContentPage
             Shell.Current.Navigation.PopAsync();
         }
         
-        if(viewModel.DetectBarcodes == 2)
+        if(viewModel.ScanningType == ScanningTypes.DetectQrCodes)
         {
 			if(viewModel.PreviousPage.ToString() == "MainMenuView" && str != string.Empty)
                 Config.QRCodeScanned = e.BarcodeResults.First();

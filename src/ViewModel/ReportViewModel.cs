@@ -25,7 +25,7 @@ public partial class ReportViewModel : BaseViewModel
     DateTime endDate = DateTime.ParseExact(DateTime.Now.ToString("MM/dd/yyyy 23:59:59"), "MM/dd/yyyy HH:mm:ss", null);
 
     [ObservableProperty]
-    int dateSelectionOption;
+    DateSelection dateSelectionOption;
 
     /// <summary>
     /// The end date picker keeps whole days and hands back midnight, so the range runs to the end
@@ -41,9 +41,9 @@ public partial class ReportViewModel : BaseViewModel
 
     public ReportViewModel(SalesByDateService reportService, IConnectivity connectivity)
     {
-       GetTodaysSalesCommand = new RelayCommand(async () => await GetDailySales(0));
-       GetThisWeekSalesCommand = new RelayCommand(async () => await GetWeeklySales(0));
-       GetThisMonthSalesCommand = new RelayCommand(async () => await GetMonthlySales(0));
+       GetTodaysSalesCommand = new RelayCommand(async () => await GetDailySales(DateArrow.Current));
+       GetThisWeekSalesCommand = new RelayCommand(async () => await GetWeeklySales(DateArrow.Current));
+       GetThisMonthSalesCommand = new RelayCommand(async () => await GetMonthlySales(DateArrow.Current));
         RunCommand = new RelayCommand(async () => await Run(1));
         BackArrowCommand = new RelayCommand(async () => await BackArrow());
         NextArrowCommand = new RelayCommand(async () => await NextArrow());       
@@ -93,7 +93,7 @@ public partial class ReportViewModel : BaseViewModel
         Report = await reportService.GetSalesByDateReport(Configuration.Config.Store.StoreNum, StartDate, EndDate);
     }
 
-    private async Task GetDailySales(int Date)
+    private async Task GetDailySales(DateArrow arrow)
     {
         // IsBusy is the re-entry guard for the period commands, so a second tap during a fetch is
         // ignored rather than queued.
@@ -110,9 +110,9 @@ public partial class ReportViewModel : BaseViewModel
             IsBusy = true;
             // Only the reset path changes DateSelectionOption. The back and next arrows read it to
             // pick which period type to step.
-            if (Date == 0) { SetToday(); DateSelectionOption = 0; }
-            if (Date == -1) { Go1DayBack(); }
-            if (Date == 1) { Go1DayNext(); }
+            if (arrow == DateArrow.Current) { SetToday(); DateSelectionOption = DateSelection.Daily; }
+            if (arrow == DateArrow.Back) { Go1DayBack(); }
+            if (arrow == DateArrow.Next) { Go1DayNext(); }
             await Run();
             getResult();
         }
@@ -125,7 +125,7 @@ public partial class ReportViewModel : BaseViewModel
             IsBusy = false;
         }
     }
-    private async Task GetWeeklySales(int Date)
+    private async Task GetWeeklySales(DateArrow arrow)
     {
         if (IsBusy) { return; }
         try
@@ -136,9 +136,9 @@ public partial class ReportViewModel : BaseViewModel
                 return;
             }
             IsBusy = true;
-            if (Date == 0) { SetThisWeek(); DateSelectionOption = 1; }
-            if (Date == -1) { Go1WeekBack(); }
-            if (Date == 1) { Go1WeekNext(); }
+            if (arrow == DateArrow.Current) { SetThisWeek(); DateSelectionOption = DateSelection.Weekly; }
+            if (arrow == DateArrow.Back) { Go1WeekBack(); }
+            if (arrow == DateArrow.Next) { Go1WeekNext(); }
             await Run();
             getResult();
         }
@@ -151,7 +151,7 @@ public partial class ReportViewModel : BaseViewModel
             IsBusy = false;
         }
     }
-    private async Task GetMonthlySales(int Date)
+    private async Task GetMonthlySales(DateArrow arrow)
     {
         if (IsBusy) { return; }
         try
@@ -163,9 +163,9 @@ public partial class ReportViewModel : BaseViewModel
             }
             IsBusy = true;
 
-            if (Date == 0) { SetThisMonth(); DateSelectionOption = 2; }
-            if (Date == -1) { Go1MonthBack(); }
-            if (Date == 1) { Go1MonthNext(); }
+            if (arrow == DateArrow.Current) { SetThisMonth(); DateSelectionOption = DateSelection.Monthly; }
+            if (arrow == DateArrow.Back) { Go1MonthBack(); }
+            if (arrow == DateArrow.Next) { Go1MonthNext(); }
             await Run();
             getResult();
         }
@@ -180,38 +180,37 @@ public partial class ReportViewModel : BaseViewModel
     }
 
     /// <summary>
-    /// Each branch runs at most once because only one option value matches. A value outside 0 to 2
-    /// does nothing.
+    /// Each branch runs at most once because only one option value matches.
     /// </summary>
     private async Task BackArrow()
     {
-        if (DateSelectionOption == 0)
+        if (DateSelectionOption == DateSelection.Daily)
         {
-            await GetDailySales(-1);
+            await GetDailySales(DateArrow.Back);
         }
-        if (DateSelectionOption == 1)
+        if (DateSelectionOption == DateSelection.Weekly)
         {
-            await GetWeeklySales(-1);
+            await GetWeeklySales(DateArrow.Back);
         }
-        if (DateSelectionOption == 2)
+        if (DateSelectionOption == DateSelection.Monthly)
         {
-            await GetMonthlySales(-1);
+            await GetMonthlySales(DateArrow.Back);
         }
     }
 
     private async Task NextArrow()
     {
-        if (DateSelectionOption == 0)
+        if (DateSelectionOption == DateSelection.Daily)
         {
-            await GetDailySales(1);
+            await GetDailySales(DateArrow.Next);
         }
-        if (DateSelectionOption == 1)
+        if (DateSelectionOption == DateSelection.Weekly)
         {
-            await GetWeeklySales(1);
+            await GetWeeklySales(DateArrow.Next);
         }
-        if (DateSelectionOption == 2)
+        if (DateSelectionOption == DateSelection.Monthly)
         {
-            await GetMonthlySales(1);
+            await GetMonthlySales(DateArrow.Next);
         }
     }
 

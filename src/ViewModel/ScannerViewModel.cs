@@ -4,14 +4,14 @@ using Microsoft.Maui.Controls;
 namespace EltaLix.ViewModel;
 
 [QueryProperty(nameof(PreviousPage), "Nav")]
-[QueryProperty(nameof(DetectBarcodes), "ScanningType")]
+[QueryProperty(nameof(ScanningType), "ScanningType")]
 public partial class ScannerViewModel : BaseViewModel
 {
     [ObservableProperty]
     object previousPage;
 
     [ObservableProperty]
-    int detectBarcodes;
+    ScanningTypes scanningType;
 
     public ScannerViewModel()
     {
