@@ -130,7 +130,7 @@ namespace EltaLix
                 }
                 else
                 {
-                    Shell.Current.CurrentItem = MainMenMainMenu;
+                    Shell.Current.CurrentItem = MainMenuMainMenu;
                 }
             }
 
@@ -230,7 +230,7 @@ namespace EltaLix
                     {
                         // No stored stores means nothing to pick, so the user is sent to the main
                         // menu.
-                        Shell.Current.CurrentItem = MainMenMainMenu;
+                        Shell.Current.CurrentItem = MainMenuMainMenu;
                     }
                 }
 

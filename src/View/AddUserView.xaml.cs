@@ -15,8 +15,8 @@ public partial class AddUserView : ContentPage
     /// </summary>
     protected override void OnNavigatedTo(NavigatedToEventArgs args)
     {
-        var AddUserViewModel = (AddUserViewModel)BindingContext;
-        AddUserViewModel.GetPermissionGroupCommand.Execute(null);
+        var viewModel = (AddUserViewModel)BindingContext;
+        viewModel.GetPermissionGroupCommand.Execute(null);
         base.OnNavigatedTo(args);
     }
 

@@ -47,8 +47,8 @@ public partial class ItemListView : ContentPage
         if (Config.ItemBarcodeScanned != null)
         {
             var viewModel = (ItemListViewModel)BindingContext;
-            var b = new Service.ScannerService();
-            var decodedBarcode = b.BarcodeDecoder(Config.ItemBarcodeScanned);
+            var scannerService = new Service.ScannerService();
+            var decodedBarcode = scannerService.BarcodeDecoder(Config.ItemBarcodeScanned);
             Config.ItemBarcodeScanned = null;
             Config.RecentlySearched = true;
             viewModel.SearchText = decodedBarcode;

@@ -75,7 +75,7 @@ namespace EltaLix.ViewModel
 
                 // The item number is checked on the server first, so a duplicate is rejected here
                 // rather than left to AddItem.
-                bool Exist = await DoesItemExit();
+                bool Exist = await DoesItemExist();
                 if (Exist)
                 {
                     await Shell.Current.DisplayAlert("Failed", $"Unable to add item, Item already exists", "Ok");
@@ -105,7 +105,7 @@ namespace EltaLix.ViewModel
             }
         }
 
-        private async Task<bool> DoesItemExit()
+        private async Task<bool> DoesItemExist()
         {
             bool result = await itemService.DoesItemExist(NewItem.ItemNum);
             return result;

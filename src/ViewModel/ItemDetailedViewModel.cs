@@ -171,7 +171,7 @@ namespace EltaLix.ViewModel
             }
         }
 
-        private async Task<bool> DoesItemExit()
+        private async Task<bool> DoesItemExist()
         {
             bool result = await itemService.DoesItemExist(Item.ItemNum);
             return result;

@@ -28,7 +28,7 @@ namespace EltaLix.ViewModel
         public RelayCommand GetPermissionGroupsCommand { get; private set; }
         public UserDetailedViewModel(UserService userService, IConnectivity connectivity)
         {
-            SaveCommand = new( async() => await SaveItem());
+            SaveCommand = new( async() => await SaveUser());
             GetPermissionGroupsCommand = new(async () => await GetPermissionGroups());
 
             this.userService = userService;
@@ -40,7 +40,7 @@ namespace EltaLix.ViewModel
         /// Saves edits the user made on current user and updates database
         /// </summary>
         /// <returns></returns>
-        async Task SaveItem()
+        async Task SaveUser()
         {
             // A save while busy returns before the try, so no alert of any kind is shown.
             if (IsBusy)
@@ -100,7 +100,7 @@ namespace EltaLix.ViewModel
         /// <returns>Bool if fields are inputted</returns>
         public bool RequiredFields()
         {
-            // Checks only for empty strings, not null, and is not called by SaveItem.
+            // Checks only for empty strings, not null, and is not called by SaveUser.
             return User.UserName != "" && User.FirstName != "" && User.PermissionGroup != null;
         }
 
