@@ -24,8 +24,7 @@ namespace EltaLix.Service
 
             if (response.IsSuccessStatusCode)
             {
-                List<Department> DepartmentList = await response.Content.ReadFromJsonAsync<List<Department>>();
-                departmentList = DepartmentList;
+                departmentList = await response.Content.ReadFromJsonAsync<List<Department>>();
             }
             return departmentList;
         }

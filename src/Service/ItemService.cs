@@ -62,9 +62,7 @@ namespace EltaLix.Service
 
             if (response.IsSuccessStatusCode)
             {
-                bool data = await response.Content.ReadFromJsonAsync<bool>();
-
-                return data;
+                return await response.Content.ReadFromJsonAsync<bool>();
             }
             return true;
         }

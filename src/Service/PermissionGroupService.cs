@@ -23,8 +23,7 @@ namespace EltaLix.Service
 
             if (response.IsSuccessStatusCode)
             {
-                List<PermissionGroup> PermissionGroupList = await response.Content.ReadFromJsonAsync<List<PermissionGroup>>();
-                permissionGroupList = PermissionGroupList;
+                permissionGroupList = await response.Content.ReadFromJsonAsync<List<PermissionGroup>>();
             }
             return permissionGroupList;
         }
@@ -48,8 +47,7 @@ namespace EltaLix.Service
 
             if (response.IsSuccessStatusCode)
             {
-                PermissionGroup data = await response.Content.ReadFromJsonAsync<PermissionGroup>();
-                Config.CurrentPermissions = data;
+                Config.CurrentPermissions = await response.Content.ReadFromJsonAsync<PermissionGroup>();
             }
         }
     }

@@ -27,8 +27,7 @@ namespace EltaLix.Service
             // If the request was successful then it will unpack the list given by the api
             if (response.IsSuccessStatusCode)
             {
-                SalesByDateReport data = await response.Content.ReadFromJsonAsync<SalesByDateReport>();
-                report = data;
+                report = await response.Content.ReadFromJsonAsync<SalesByDateReport>();
 
                 report.Taxes = report.Tax1 + report.Tax2 + report.Tax3;
                 report.TotalTender = report.TenderTotals.Sum(p => p.Value);

@@ -31,8 +31,7 @@ namespace EltaLix.Service
 
                 if (response.IsSuccessStatusCode)
                 {
-                    Store data = await response.Content.ReadFromJsonAsync<Store>();
-                    store = data;
+                    store = await response.Content.ReadFromJsonAsync<Store>();
                 }
                 else
                     store = null;

@@ -24,8 +24,7 @@ namespace EltaLix.Service
 
             if (response.IsSuccessStatusCode)
             {
-                List<User> UserList = await response.Content.ReadFromJsonAsync<List<User>>();
-                userList = UserList;
+                userList = await response.Content.ReadFromJsonAsync<List<User>>();
             }
             return userList;
         }

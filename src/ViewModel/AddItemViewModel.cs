@@ -107,8 +107,7 @@ namespace EltaLix.ViewModel
 
         private async Task<bool> DoesItemExist()
         {
-            bool result = await itemService.DoesItemExist(NewItem.ItemNum);
-            return result;
+            return await itemService.DoesItemExist(NewItem.ItemNum);
         }
 
         public bool RequiredFields()
@@ -128,9 +127,7 @@ namespace EltaLix.ViewModel
 
         async Task ScanItem()
         {
-            bool hasCamPermission = false;
-
-            hasCamPermission = await Methods.AskForRequiredPermission();
+            bool hasCamPermission = await Methods.AskForRequiredPermission();
             if (hasCamPermission == true)
                 await Shell.Current.GoToAsync(nameof(View.ScannerView), true, new Dictionary<string, object>
                 {

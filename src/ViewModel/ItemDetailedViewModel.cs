@@ -173,8 +173,7 @@ namespace EltaLix.ViewModel
 
         private async Task<bool> DoesItemExist()
         {
-            bool result = await itemService.DoesItemExist(Item.ItemNum);
-            return result;
+            return await itemService.DoesItemExist(Item.ItemNum);
         }
 
         public bool RequiredFields()

@@ -125,13 +125,11 @@ namespace EltaLix.ViewModel
             IsBusy = false;
         }
 
-        private async void Search(object SearchText)
+        private async void Search(object searchText)
         {
-            if(SearchText != null)
+            if(searchText != null)
             {
-                // The parameter hides the SearchText property, so this cast changes only the local
-                // copy. GetItems then searches with whatever text is already bound.
-                SearchText = (string)SearchText;
+                // GetItems searches with the text already bound to the SearchText property.
                 await GetItems(true);
             }
         }
@@ -174,9 +172,7 @@ namespace EltaLix.ViewModel
             IsBusy = true;
             await Task.Delay(500);
 
-            bool hasCamPermission = false;
-
-            hasCamPermission = await Methods.AskForRequiredPermission();
+            bool hasCamPermission = await Methods.AskForRequiredPermission();
             if (hasCamPermission)
                 await Shell.Current.GoToAsync(nameof(View.ScannerView), true, new Dictionary<string, object>
                 {

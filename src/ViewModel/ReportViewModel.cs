@@ -220,8 +220,6 @@ public partial class ReportViewModel : BaseViewModel
     /// </summary>
     private void getResult()
     {
-        decimal total;
-        string name;
         ReportResult.Clear();
         ReportResult.Add(new SalesByDateReportResult() { ColumnMid = "" });
         ReportResult.Add(new SalesByDateReportResult() { ColumnMid = "Reconciliation" });
@@ -275,14 +273,12 @@ public partial class ReportViewModel : BaseViewModel
         // Tenders are listed in the order TenderTotals enumerates them.
         foreach (var (tender, value) in Report.TenderTotals)
         {
-            name = tender;
-            total = value;
-            ReportResult.Add(new SalesByDateReportResult() { ColumnLeft = name, ColumnRight = total.ToString("$0.00") });
+            ReportResult.Add(new SalesByDateReportResult() { ColumnLeft = tender, ColumnRight = value.ToString("$0.00") });
             // Only these exact, case-sensitive tender names count toward the electronic total. Any
             // other name is listed but left out of the sum.
-            if (name == "Credit" || name == "Debit" || name == "FoodStamp" || name == "EBTCash" || name == "Wic")
+            if (tender == "Credit" || tender == "Debit" || tender == "FoodStamp" || tender == "EBTCash" || tender == "Wic")
             {
-                paid += total;
+                paid += value;
             }
         }
         ReportResult.Add(new SalesByDateReportResult() { ColumnLeft = "Total Electronic PMTS", ColumnRight = paid.ToString("$0.00") });
